@@ -2,7 +2,6 @@ using System.Windows.Forms;
 
 using DRAVEVIO.Robotics;
 using DRAVEVIO.Robotics.Dcl;
-using DRAVEVIO.Robotics.Dcl.Raps;
 using DRAVEVIO.Robotics.Dcl.Rapid;
 using RO = DRAVEVIO.Robotics;
 using Tps = DRAVEVIO.Robotics.Tps.Windows.Forms;

@@ -5,8 +5,6 @@ using System.Text;
 using System.Windows.Forms;
 using DRAVEVIO.Robotics.Dcl;
 using DRAVEVIO.Robotics.Dcl.Motion;
-using DRAVEVIO.Robotics.Dcl.Data;
-using DRAVEVIO.Robotics.Dcl.Controller;
 using DRAVEVIO.Robotics.Dcl.Rapid;
 using DRAVEVIO.Robotics.Controllers.RapidDomain;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;

@@ -4,7 +4,6 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
     using System.Collections;
     using System.Drawing;
     using System.Resources;
-    using System.Reflection;
     using System.Data;
     using System.ComponentModel;
     using System.Text;

@@ -6,13 +6,12 @@ using System.Windows.Forms;
 
 using DRAVEVIO.Robotics;
 using DRAVEVIO.Robotics.Dcl;
-using DRAVEVIO.Robotics.Dcl.Raps;
 using DRAVEVIO.Robotics.Dcl.Rapid;
 using RO = DRAVEVIO.Robotics;
-using Tps = DRAVEVIO.Robotics.Tps.Windows.Forms;
 using DRAVEVIO.Robotics.Dcl.Motion;
 namespace DRAVEVIO.Robotics.Tps.Calibration
 {
+    using Tps = DRAVEVIO.Robotics.Tps.Windows.Forms;
     /// <summary>
     /// Base for calibration screens that offer a method combo box and, once EnableNoPoints has been
     /// called, a combo box for the number of points to teach.

@@ -6,14 +6,13 @@ using System.Windows.Forms;
 
 using DRAVEVIO.Robotics;
 using DRAVEVIO.Robotics.Dcl;
-using DRAVEVIO.Robotics.Dcl.Raps;
 using DRAVEVIO.Robotics.Dcl.Rapid;
 using RO = DRAVEVIO.Robotics;
-using Tps = DRAVEVIO.Robotics.Tps.Windows.Forms;
 
 
 namespace DRAVEVIO.Robotics.Tps.Calibration
 {
+    using Tps = DRAVEVIO.Robotics.Tps.Windows.Forms;
     /// <summary>
     /// Lists the modules of one task and keeps the module the user activates, readable through
     /// ModuleInfo.

@@ -7,14 +7,13 @@ using System.Windows.Forms;
 using DRAVEVIO.Robotics;
 using DRAVEVIO.Robotics.Dcl;
 
-using DRAVEVIO.Robotics.Dcl.Raps;
 using DRAVEVIO.Robotics.Dcl.Rapid;
 using RO = DRAVEVIO.Robotics;
-using Tps = DRAVEVIO.Robotics.Tps.Windows.Forms;
 
 
 namespace DRAVEVIO.Robotics.Tps.Calibration
 {
+    using Tps = DRAVEVIO.Robotics.Tps.Windows.Forms;
     /// <summary>
     /// Waiting dialog that runs a method once shown and closes when it reports ready; the outcome
     /// is in MethodResult, or DialogResult is Abort on a failed start.
