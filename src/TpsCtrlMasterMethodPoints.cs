@@ -44,6 +44,39 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
         private ArrayList _datas;
         private bool _okButton = false;
 
+        public TpsCtrlMasterMethodPoints()
+            : base()
+        {
+            try
+            {
+                InitializeComponent();
+                ABBinit();
+                _miPositions = new MenuItem();
+                _miReset = new MenuItem();
+                _miReset.Click += new System.EventHandler(this.OnReset_Click);
+                _miLoad = new MenuItem();
+                _miLoad.Click += new System.EventHandler(this.OnLoad_Click);
+                _miSave = new MenuItem();
+                _miSave.Click += new System.EventHandler(this.OnSave_Click);
+                _miPositions.MenuItems.Add(_miReset);
+                _miPositions.MenuItems.Add(_miLoad);
+                _miPositions.MenuItems.Add(_miSave);
+                _miModPos = new MenuItem();
+                _miModPos.Click += new System.EventHandler(this.OnModPos_Click_Int);
+                MainMenu mm = new MainMenu();
+                mm.MenuItems.Add(_miPositions);
+                mm.MenuItems.Add(_miModPos);
+                base.Menu = mm;
+                base.ActionItemEnabled = true;
+                base.CancelItemEnabled = true;
+                InitializeText();
+            }
+            catch (Exception ex)
+            {
+                ExceptionHelp.GenerateException(this, "TpsCtrlMasterMethodPoints", ex);
+            }
+        }
+
         /// <summary>
         /// Writes one RapidData per recorded point into the new module. _datas[i] is paired with
         /// pointsData[i] by index, so both lists must be built in the same order. With force set,
@@ -399,9 +432,20 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
             }
         }
 
+        /// <summary>
+        /// One row per value of the result: its name, then its value.
+        /// </summary>
         protected virtual void FormatResultString(object result, ListView.ListViewItemCollection resultItems)
         {
-            return;
+            MethodParameterCollection values = result as MethodParameterCollection;
+            if (values == null)
+                return;
+            foreach (MethodParameter value in values)
+            {
+                ListViewItem item = new ListViewItem(value.Name);
+                item.SubItems.Add(Convert.ToString(value.Value));
+                resultItems.Add(item);
+            }
         }
 
         /// <summary>
@@ -678,6 +722,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 
         private void OnSave_Click(System.Object sender, System.EventArgs e)
         {
+            ActionItem_Click(sender, e);
         }
 
         protected virtual void OnReset_Click(System.Object sender, System.EventArgs e)

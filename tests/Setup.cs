@@ -1,0 +1,33 @@
+using DRAVEVIO.Robotics.Controllers.MotionDomain;
+using DRAVEVIO.Robotics.Dcl;
+using DRAVEVIO.Robotics.Dcl.Motion;
+using DRAVEVIO.Robotics.Dcl.Rapid;
+
+/// <summary>Sets the in-memory controller up as the tests need it.</summary>
+static class Setup
+{
+    public static MechUnit Unit(string name, params MechUnitStatus[] axes)
+    {
+        MechUnitInfo info = new MechUnitInfo(name, MechanicalUnitType.MotionModIRExtMechunit, "T_ROB1");
+        for (int i = 0; i < axes.Length; i++)
+            info.Axes.Add(new AxisInfo((i + 1).ToString(), axes[i]));
+        return new MechUnit(info);
+    }
+
+    public static Method PointsMethod(string name, string shortName, params string[] points)
+    {
+        Method method = new Method(name, shortName);
+        foreach (string point in points)
+            method.Parameters.Add(new MethodParameter(point, RapidDataType.Robtarget, null));
+        return method;
+    }
+
+    /// <summary>An empty controller with task T_ROB1 holding MainModule.</summary>
+    public static Task Task()
+    {
+        Controller.Clear();
+        Task task = new Task(new TaskInfo("T_ROB1"));
+        task.NewModule("MainModule", "MainModule.mod", 0);
+        return task;
+    }
+}
