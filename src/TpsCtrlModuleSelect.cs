@@ -32,13 +32,13 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
         {
             try
             {
-                InitializeComponent();
                 // Image order is tied to the module type: index 0 for program modules and 1 for
                 // system modules.
                 _ilImages = new ImageList();
                 _ilImages.ImageSize = new System.Drawing.Size(16, 16);
                 _ilImages.Images.Add(((DRAVEVIO.Robotics.Tps.Resources.TpsResourceManager)_calibTpsRM).GetImage("tpu-docmod.png"));
                 _ilImages.Images.Add(((DRAVEVIO.Robotics.Tps.Resources.TpsResourceManager)_calibTpsRM).GetImage("tpu-docsys.png"));    
+                InitializeComponent();
                 _task = null;
                 Tps.MainMenu mm = new Tps.MainMenu();
                 this.Menu = mm;

@@ -64,7 +64,10 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
                 Location = new Point((parent.ClientSize.Width - Width) / 2, (parent.ClientSize.Height - Height) / 2);
             }
             else
-                Dock = DockStyle.Fill;
+            {
+                Bounds = parent.ClientRectangle;
+                Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+            }
             parent.Controls.Add(this);
             BringToFront();
         }
@@ -321,6 +324,13 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
         {
             base.OnMouseDown(e);
             DroppedDown = true;
+        }
+
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+            if (!Visible)
+                DroppedDown = false;
         }
     }
 

@@ -22,6 +22,13 @@ static class Setup
         return method;
     }
 
+    /// <summary>Declares a robtarget at x in a module, as a program would.</summary>
+    public static void Point(string module, string name, double x)
+    {
+        RapidData data = new RapidData("robtarget") { ParentUrl = "/T_ROB1/" + module, Name = name, SymbolType = SymbolType.Variable };
+        data.Write(new DRAVEVIO.Robotics.Controllers.RapidDomain.RobTarget { X = x }.ToString(), RapidData.ValueType.Full);
+    }
+
     /// <summary>An empty controller with task T_ROB1 holding MainModule.</summary>
     public static Task Task()
     {
