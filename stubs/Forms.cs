@@ -11,8 +11,8 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
 {
     public static class TpsFont
     {
-        public static readonly Font Font12b = new Font(FontFamily.GenericSansSerif, 12f, FontStyle.Bold);
-        public static readonly Font Font14 = new Font(FontFamily.GenericSansSerif, 14f);
+        public static readonly Font Font12b = new Font(FontFamily.GenericSansSerif, 12f, FontStyle.Bold, GraphicsUnit.Pixel);
+        public static readonly Font Font14 = new Font(FontFamily.GenericSansSerif, 14f, GraphicsUnit.Pixel);
     }
 
     /// <summary>A pendant dialog: a control that ShowMe puts over its parent (centred with a frame

@@ -29,6 +29,15 @@ static class Setup
         data.Write(new DRAVEVIO.Robotics.Controllers.RapidDomain.RobTarget { X = x }.ToString(), RapidData.ValueType.Full);
     }
 
+    /// <summary>Declares a persistent in MainModule and gives back its declaration.</summary>
+    public static RapidDataInfo Data(string type, string name, string value)
+    {
+        RapidData data = new RapidData(type) { ParentUrl = "/T_ROB1/MainModule", Name = name, SymbolType = SymbolType.Persistent };
+        data.Write(value, RapidData.ValueType.Full);
+        using (RapidDataBrowser browser = new RapidDataBrowser())
+            return browser.GetRapidData("/T_ROB1/MainModule", type, false, true, SymbolSearchMethod.Block).Find(d => d.Name == name);
+    }
+
     /// <summary>An empty controller with task T_ROB1 holding MainModule.</summary>
     public static Task Task()
     {
