@@ -281,13 +281,14 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
             }
         }
 
-        /// <summary>A disabled row can't be checked.</summary>
-        protected override void OnItemCheck(ItemCheckEventArgs e)
+        /// <summary>A disabled row can't be checked: its check is taken back.</summary>
+        protected override void OnItemChecked(ItemCheckedEventArgs e)
         {
-            ListViewItem item = Items[e.Index] as ListViewItem;
-            if (item != null && !item.Enabled)
-                e.NewValue = CheckState.Unchecked;
-            base.OnItemCheck(e);
+            ListViewItem item = e.Item as ListViewItem;
+            if (item != null && !item.Enabled && item.Checked)
+                item.Checked = false;
+            else
+                base.OnItemChecked(e);
         }
     }
 
