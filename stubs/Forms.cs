@@ -257,6 +257,7 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
             HideSelection = false;
         }
 
+        /// <summary>The pendant shows the count of rows; the stand-in keeps the setting only.</summary>
         public bool ShowNumberOfItems { get; set; }
 
         public bool ShowSelection

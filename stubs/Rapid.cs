@@ -194,18 +194,16 @@ namespace DRAVEVIO.Robotics.Dcl.Rapid
         }
     }
 
+    /// <summary>A place in a module's text; the stand-in knows one: where the declarations start.</summary>
     public class TextPos
     {
-        internal TextPos(int row, int column) { Row = row; Column = column; }
-        public int Row { get; private set; }
-        public int Column { get; private set; }
+        internal TextPos() { }
     }
 
     public class TextInfo
     {
-        public TextInfo(string text, TextPos pos) { Text = text; Pos = pos; }
-        public string Text { get; private set; }
-        public TextPos Pos { get; private set; }
+        public TextInfo(string text, TextPos pos) { Text = text; }
+        internal string Text;
     }
 
     public class Module : IDisposable
@@ -232,10 +230,10 @@ namespace DRAVEVIO.Robotics.Dcl.Rapid
             }
         }
 
-        /// <summary>Gives the position where the declarations start: row 2, column 3.</summary>
+        /// <summary>Gives the position where the declarations start.</summary>
         public void GetObjectListExt(string url, RobObjectListType listType, out TextPos start)
         {
-            start = new TextPos(2, 3);
+            start = new TextPos();
         }
 
         /// <summary>Inserts a comment where GetObjectListExt points: before the declarations.</summary>
