@@ -50,8 +50,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
             try
             {
                 base.InitListView();
-                if (PointsOf(_method) != null)
-                    AddRobTargetsToListView(PointsOf(_method));
+                AddRobTargetsToListView(PointsOf(_method));
             }
             catch (Exception e)
             {

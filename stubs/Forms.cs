@@ -154,7 +154,8 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
 
         void BuildBar()
         {
-            _bar.Controls.Clear();
+            while (_bar.Controls.Count > 0)
+                _bar.Controls[0].Dispose();
             List<MenuItem> items = _menu == null ? new List<MenuItem>() : new List<MenuItem>(_menu.MenuItems);
             if (_actionItemEnabled)
                 items.Add(ActionItem);
@@ -173,14 +174,21 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
             {
                 _item = item;
                 Size = new Size(100, 38);
-                item.Changed += delegate { Follow(); };
-                Follow();
+                item.Changed += Follow;
+                Follow(item, EventArgs.Empty);
             }
 
-            void Follow()
+            void Follow(object sender, EventArgs e)
             {
                 Text = _item.Text;
                 Enabled = _item.Enabled;
+            }
+
+            protected override void Dispose(bool disposing)
+            {
+                if (disposing)
+                    _item.Changed -= Follow;
+                base.Dispose(disposing);
             }
 
             protected override void OnClick(EventArgs e)
