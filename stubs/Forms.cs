@@ -290,14 +290,38 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
             }
         }
 
-        /// <summary>A disabled row can't be checked: its check is taken back.</summary>
+        bool _pressed;
+
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            _pressed = true;
+            base.OnMouseDown(e);
+        }
+
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            _pressed = false;
+            base.OnMouseUp(e);
+        }
+
+        /// <summary>
+        /// A disabled row can't be checked: its check is taken back. A tap that changes a row's
+        /// check activates the row, as the pendant's one-tap list does.
+        /// </summary>
         protected override void OnItemChecked(ItemCheckedEventArgs e)
         {
             ListViewItem item = e.Item as ListViewItem;
             if (item != null && !item.Enabled && item.Checked)
                 item.Checked = false;
             else
+            {
                 base.OnItemChecked(e);
+                if (_pressed && item != null && item.Enabled)
+                {
+                    item.Selected = item.Focused = true;
+                    OnItemActivate(EventArgs.Empty);
+                }
+            }
         }
     }
 

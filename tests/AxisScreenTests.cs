@@ -75,6 +75,22 @@ public class AxisScreenTests : IDisposable
     }
 
     [Fact]
+    public void ATapOnAnAxisBoxTurnsTheActionOnAndOff()
+    {
+        TpsCtrlMasterAxisResetMethodSel screen = Open<TpsCtrlMasterAxisResetMethodSel>("RevCountersCalibration");
+        Ui.Press(screen, "Exclude all");
+        Ui.TapBox(Ui.List(screen), 1);
+        Assert.True(Ui.List(screen).Items[1].Checked);
+        Assert.True(screen.ActionItem.Enabled);
+        Ui.TapBox(Ui.List(screen), 1);
+        Assert.False(Ui.List(screen).Items[1].Checked);
+        Assert.False(screen.ActionItem.Enabled);
+        Ui.TapBox(Ui.List(screen), 2);
+        Assert.False(Ui.List(screen).Items[2].Checked);
+        Assert.False(screen.ActionItem.Enabled);
+    }
+
+    [Fact]
     public void RevolutionCounterUpdateChecksOnlyTheAxisThatNeedsItAndMakesItReady()
     {
         TpsCtrlMasterAxisResetMethodSel screen = Open<TpsCtrlMasterAxisResetMethodSel>("RevCountersCalibration");

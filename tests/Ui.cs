@@ -83,6 +83,19 @@ static class Ui
         Pump();
     }
 
+    /// <summary>A tap on a row's check box: a press and release sent to the inner control that draws Mono's rows.</summary>
+    public static void TapBox(System.Windows.Forms.ListView list, int index)
+    {
+        Control items = (Control)typeof(System.Windows.Forms.ListView).GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .Single(f => f.FieldType.Name == "ItemControl").GetValue(list);
+        Rectangle row = list.Items[index].Bounds;
+        IntPtr at = (IntPtr)(((row.Y + row.Height / 2) << 16) | (row.X + 8));
+        System.Reflection.MethodInfo wndProc = typeof(Control).GetMethod("WndProc", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        foreach (int message in new[] { 0x201, 0x202 })
+            wndProc.Invoke(items, new object[] { System.Windows.Forms.Message.Create(items.Handle, message, (IntPtr)1, at) });
+        Pump();
+    }
+
     public static System.Windows.Forms.ListView List(Control page)
     {
         return All(page).OfType<System.Windows.Forms.ListView>().First();
