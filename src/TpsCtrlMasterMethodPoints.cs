@@ -130,9 +130,9 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
                             }
                         } 
 
-                        // With no mastership, a forced rewrite is attempted straight away, with no
-                        // question to the operator.
-                        if (hresult == ReturnCodeRobAPI.InsufficientRightsOrMastershipNeeded)
+                        // With no mastership, a forced rewrite is attempted once straight away, with
+                        // no question to the operator.
+                        if (!force && hresult == ReturnCodeRobAPI.InsufficientRightsOrMastershipNeeded)
                         {
                             ResetPP_Close(null, new MessageBoxEventArgs(DialogResult.Yes, String.Empty, pointsData));
                             return;

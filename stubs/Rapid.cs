@@ -121,6 +121,7 @@ namespace DRAVEVIO.Robotics.Dcl.Rapid
     {
         internal List<ModuleData> Modules = new List<ModuleData>();
         internal bool ExecutionStopped;
+        internal bool MastershipRefused;
         internal Task.ProgramChangeHandler ProgramChange;
 
         internal ModuleData Find(string name)
@@ -154,6 +155,13 @@ namespace DRAVEVIO.Robotics.Dcl.Rapid
         {
             get { return _data.ExecutionStopped; }
             set { _data.ExecutionStopped = value; }
+        }
+
+        /// <summary>Stand-in: another client holds mastership; every data write is refused.</summary>
+        public bool MastershipRefused
+        {
+            get { return _data.MastershipRefused; }
+            set { _data.MastershipRefused = value; }
         }
 
         public event ProgramChangeHandler ProgramChange
@@ -292,6 +300,8 @@ namespace DRAVEVIO.Robotics.Dcl.Rapid
         {
             ModuleData module = Module.Find(ParentUrl);
             TaskData task = Task.All[ParentUrl.Split('/')[1]];
+            if (task.MastershipRefused)
+                throw new GeneralException(ReturnCodeRobAPI.InsufficientRightsOrMastershipNeeded);
             if (task.ExecutionStopped)
             {
                 if (!force)

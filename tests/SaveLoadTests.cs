@@ -115,6 +115,17 @@ public class SaveLoadTests : IDisposable
         Assert.DoesNotContain(_task.Modules, m => m.Name == "BF_TRACK_1");
     }
 
+    [Fact]
+    public void NoMastershipRetriesOnceThenShowsTheErrorAndDeletesTheModule()
+    {
+        _task.MastershipRefused = true;
+        Ui.Press(OpenSave(), "OK");
+        Ui.Answer(_host, "Yes");
+        Assert.Equal("The points could not be written.", Ui.Answer(_host, "OK"));
+        Assert.Equal("The points could not be saved. Module BF_TRACK_1 will be deleted.", Ui.Answer(_host, "OK"));
+        Assert.DoesNotContain(_task.Modules, m => m.Name == "BF_TRACK_1");
+    }
+
     GTPUMasterDialog_Input1 LoadFrom(int moduleRow)
     {
         Ui.Press(_screen, "Load...");
