@@ -338,13 +338,14 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 			{
 				progressWnd = (TpsCtrlProgressWnd)sender;
 				
-				bool methodResult = progressWnd.MethodResult.Success;
+				// A failed start leaves no MethodResult.
+				bool methodResult = progressWnd.MethodResult != null && progressWnd.MethodResult.Success;
 				bool axisReady = false;
 				
 				// Display the operational result.
 				string messageResult = null;
 				string messageCaption = null;
-				if (true == progressWnd.MethodResult.Success)
+				if (true == methodResult)
 				{
 					// In "AxesCalib", do the following on success.
 					// Loop over all ListViewItem including selected AxisInfo.

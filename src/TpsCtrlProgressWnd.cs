@@ -187,6 +187,8 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
             }
             catch (Exception ex)
             {
+                // Any other error ends the dialog the same way, with the general method error.
+                Tps.GTPUMessageBox.Show(this.Parent, MethodFailed_Close, _tpsRM.GetString("VIEWCAL_TXT_METHOD_ERROR"), _tpsRM.GetString("VIEWCAL_TXT_GTPUERROR"), System.Windows.Forms.MessageBoxIcon.Stop, MessageBoxButtons.OK);
                 ExceptionHelp.HandleException(this, "ShowMe", ex);
             }
         }

@@ -21,10 +21,12 @@ public class AxisScreenTests : IDisposable
 
     public void Dispose() { _host.Dispose(); }
 
-    T Open<T>(string method) where T : GTPUMasterDialog_Input1, IMechCalibUI, new()
+    T Open<T>(string method, MethodReadyEventHandler onReady = null) where T : GTPUMasterDialog_Input1, IMechCalibUI, new()
     {
         T screen = new T();
-        screen.Init(_positioner, new Method(method, "AX"));
+        Method run = new Method(method, "AX");
+        run.MethodReady += onReady;
+        screen.Init(_positioner, run);
         screen.ShowMe(_host);
         return screen;
     }
@@ -57,6 +59,17 @@ public class AxisScreenTests : IDisposable
         Assert.Equal("[ ] 1 Calibrated", Rows(screen)[0]);
         Assert.False(screen.ActionItem.Enabled);
         Assert.True(screen.Enabled);
+    }
+
+    [Fact]
+    public void ARunThatFailsTellsWhyAndLeavesTheScreenUsable()
+    {
+        TpsCtrlMasterAxisCalibMethodSel screen = Open<TpsCtrlMasterAxisCalibMethodSel>("FineCalibration",
+            delegate { throw new InvalidOperationException("connection lost"); });
+        Confirm(screen, "Fine calibration");
+        Assert.Equal("The calibration method failed.", Ui.Answer(_host, "OK"));
+        Assert.True(screen.Enabled);
+        Assert.True(screen.ActionItem.Enabled);
     }
 
     [Fact]

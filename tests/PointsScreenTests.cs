@@ -113,4 +113,17 @@ public class PointsScreenTests : IDisposable
         Assert.Null(Ui.Page<TpsCtrlCalculationResult>(_host));
         Assert.Null(_method.CommittedResult);
     }
+
+    [Fact]
+    public void CalculateThatFailsWithAnotherErrorTellsAndKeepsTheScreenUsable()
+    {
+        Teach(100, 200, 300);
+        _method.MethodReady += delegate { throw new InvalidOperationException("connection lost"); };
+        Ui.Press(_screen, "OK");
+        Ui.WaitUntil(() => Ui.Message(_host) != null);
+        Assert.Equal("The calibration method failed.", Ui.Answer(_host, "OK"));
+        Ui.WaitUntil(() => Ui.Message(_host) != null);
+        Assert.Equal("The calibration was not done.", Ui.Answer(_host, "OK"));
+        Assert.True(_screen.Enabled);
+    }
 }
