@@ -91,10 +91,9 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 		{
 			try
 			{
-				// Default behaviour runs the method without asking: the empty event args are
-				// passed to Warning_Close, which still returns early when their ButtonText differs
-				// from the action text.
-				Warning_Close(null, new MessageBoxEventArgs());
+				// Default behaviour runs the method without asking: the event args carry the action
+				// text, which Warning_Close takes as the operator's go-ahead.
+				Warning_Close(null, new MessageBoxEventArgs(DialogResult.OK, base.ActionItem.Text, null));
 			}
 			catch (System.Exception exc)
 			{

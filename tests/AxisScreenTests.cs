@@ -72,6 +72,29 @@ public class AxisScreenTests : IDisposable
         Assert.True(screen.ActionItem.Enabled);
     }
 
+    /// <summary>An axis screen that keeps the default warning dialog.</summary>
+    class UnaskedAxisSel : TpsCtrlMasterAxisSelMethod, IMechCalibUI
+    {
+        public UnaskedAxisSel() { ActionItem.Text = "Run"; }
+
+        public new void Init(MechUnit mechUnit, Method method) { base.Init(mechUnit, method); }
+
+        protected override void UpdateListViewItem(DRAVEVIO.Robotics.Tps.Windows.Forms.ListViewItem item)
+        {
+            item.Checked = Axis.GetAxisStatus((AxisInfo)item.Tag) == MechUnitStatus.NotCalibrated;
+        }
+    }
+
+    [Fact]
+    public void TheDefaultWarningRunsTheActionWithoutAsking()
+    {
+        UnaskedAxisSel screen = Open<UnaskedAxisSel>("FineCalibration");
+        Ui.Press(screen, "Run");
+        Ui.WaitUntil(() => Ui.Message(_host) != null);
+        Assert.Equal("Fine calibration of the axes succeeded.", Ui.Answer(_host, "OK"));
+        Assert.Equal(MechUnitStatus.Calibrated, _positioner.Axes[0].Status);
+    }
+
     [Fact]
     public void CancelRunsNothingAndIncludeAllLeavesTheLockedAxisOut()
     {
