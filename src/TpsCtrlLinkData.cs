@@ -403,7 +403,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 		{
 			try
 			{
-				// The value is parsed into a RobTarget before any field of dEx changes, so a
+				// The value is parsed into a RobTarget or Pose before any field of dEx changes, so a
 				// failed read or parse leaves the point unlinked and returns false.
 				string rdInfoValue = _rdBrowser.ReadCurrentValue(dInfo);
 				
@@ -415,10 +415,10 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 							rdValue = new RobTarget();  // strongly typed
 							break;
 						case "pose":
-							rdValue = new RobTarget();  // strongly typed
+							rdValue = new Pose();  // strongly typed
 							break;
 						default:
-							// Only robtarget and pose can be linked; both are parsed as RobTarget.
+							// Only robtarget and pose can be linked, each parsed as its own type.
 							// Any other type makes the link fail.
 							throw new System.ArgumentException("Data type not implemented in TpsCtrlLinkData");
 					}

@@ -17,29 +17,26 @@ namespace DRAVEVIO.Robotics.Controllers.RapidDomain
         void FillFromString(string value);
     }
 
-    /// <summary>A robot position, printed and parsed as the RAPID literal
-    /// [[x,y,z],[q1,q2,q3,q4],[cf1,cf4,cf6,cfx],[e1,...,e6]].</summary>
-    public class RobTarget : IRapidData
+    /// <summary>A RAPID value printed and parsed as a literal of bracketed number groups.</summary>
+    public abstract class RapidLiteral : IRapidData
     {
-        static readonly int[] Groups = { 3, 4, 4, 6 };
-        static readonly Regex Literal = new Regex("^" + Pattern() + "$");
-        double[] _values = { 0, 0, 0, 1, 0, 0, 0, 0, 0, 0, 0, 9E9, 9E9, 9E9, 9E9, 9E9, 9E9 };
+        readonly int[] _groups;
+        readonly string _pattern;
+        protected double[] _values;
 
-        public double X { get { return _values[0]; } set { _values[0] = value; } }
-        public double Y { get { return _values[1]; } set { _values[1] = value; } }
-        public double Z { get { return _values[2]; } set { _values[2] = value; } }
-
-        static string Pattern()
+        protected RapidLiteral(int[] groups, double[] values)
         {
             const string number = @"\s*([-+]?[0-9.]+(?:[eE][-+]?[0-9]+)?)\s*";
-            return @"\[" + string.Join(",", Groups.Select(n => @"\s*\[" + string.Join(",", Enumerable.Repeat(number, n)) + @"\]\s*")) + @"\]";
+            _groups = groups;
+            _values = values;
+            _pattern = @"^\[" + string.Join(",", groups.Select(n => @"\s*\[" + string.Join(",", Enumerable.Repeat(number, n)) + @"\]\s*")) + @"\]$";
         }
 
         public void FillFromString(string value)
         {
-            Match m = Literal.Match(value ?? string.Empty);
+            Match m = Regex.Match(value ?? string.Empty, _pattern);
             if (!m.Success)
-                throw new FormatException("Not a robtarget: " + value);
+                throw new FormatException("Not a " + GetType().Name + ": " + value);
             _values = m.Groups.Cast<Group>().Skip(1).Select(g => double.Parse(g.Value, CultureInfo.InvariantCulture)).ToArray();
         }
 
@@ -47,7 +44,7 @@ namespace DRAVEVIO.Robotics.Controllers.RapidDomain
         {
             StringBuilder sb = new StringBuilder("[");
             int i = 0;
-            foreach (int n in Groups)
+            foreach (int n in _groups)
             {
                 sb.Append(i == 0 ? "[" : ",[");
                 sb.Append(string.Join(",", _values.Skip(i).Take(n).Select(v => v.ToString("R", CultureInfo.InvariantCulture))));
@@ -56,6 +53,22 @@ namespace DRAVEVIO.Robotics.Controllers.RapidDomain
             }
             return sb.Append("]").ToString();
         }
+    }
+
+    /// <summary>A robot position: [[x,y,z],[q1,q2,q3,q4],[cf1,cf4,cf6,cfx],[e1,...,e6]].</summary>
+    public class RobTarget : RapidLiteral
+    {
+        public RobTarget() : base(new[] { 3, 4, 4, 6 }, new double[] { 0, 0, 0, 1, 0, 0, 0, 0, 0, 0, 0, 9E9, 9E9, 9E9, 9E9, 9E9, 9E9 }) { }
+
+        public double X { get { return _values[0]; } set { _values[0] = value; } }
+        public double Y { get { return _values[1]; } set { _values[1] = value; } }
+        public double Z { get { return _values[2]; } set { _values[2] = value; } }
+    }
+
+    /// <summary>A frame: [[x,y,z],[q1,q2,q3,q4]].</summary>
+    public class Pose : RapidLiteral
+    {
+        public Pose() : base(new[] { 3, 4 }, new double[] { 0, 0, 0, 1, 0, 0, 0 }) { }
     }
 }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Linq;
 using System.Windows.Forms;
 using DRAVEVIO.Robotics.Controllers.RapidDomain;
@@ -126,9 +127,9 @@ public class SaveLoadTests : IDisposable
         Assert.DoesNotContain(_task.Modules, m => m.Name == "BF_TRACK_1");
     }
 
-    GTPUMasterDialog_Input1 LoadFrom(int moduleRow)
+    GTPUMasterDialog_Input1 LoadFrom(int moduleRow, TpsCtrlMasterMethodPoints screen = null)
     {
-        Ui.Press(_screen, "Load...");
+        Ui.Press(screen ?? _screen, "Load...");
         GTPUMasterDialog_Input1 select = Ui.Page<GTPUMasterDialog_Input1>(_host);
         Assert.Equal(2, Ui.List(select).SmallImageList.Images.Count);
         Ui.Tap(Ui.List(select), moduleRow);
@@ -148,6 +149,25 @@ public class SaveLoadTests : IDisposable
         Assert.Equal("Loading replaces the points taught. Continue?", Ui.Answer(_host, "Yes"));
         Assert.Equal("Loaded: Point1, Point2, Point3.", Ui.Answer(_host, "OK"));
         Assert.Equal(new[] { 10.0, 20, 30 }, new[] { TaughtX(0), TaughtX(1), TaughtX(2) });
+    }
+
+    /// <summary>A points screen whose point is a pose.</summary>
+    class PoseMethodPoints : TpsCtrlMechUnitMethodPoints
+    {
+        protected override ArrayList GenerateDataToSave() { return new ArrayList { new DataEx("Frame", "pose", null) }; }
+    }
+
+    [Fact]
+    public void LoadLinksAPosePointByName()
+    {
+        Setup.Data("pose", "pPF_Frame", "[[1,2,3],[1,0,0,0]]");
+        Method method = Setup.PointsMethod("PoseFrame", "PF", "Frame");
+        PoseMethodPoints screen = new PoseMethodPoints();
+        screen.Init(_track, method);
+        screen.ShowMe(_host);
+        LoadFrom(0, screen);
+        Assert.Equal("Loaded: Frame.", Ui.Answer(_host, "OK"));
+        Assert.Equal("[[1,2,3],[1,0,0,0]]", method.Parameters[0].Value.ToString());
     }
 
     [Fact]
