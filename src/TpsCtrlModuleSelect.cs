@@ -180,8 +180,9 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
             {
                 if (_task != null)
                 {
-                    // Attached on each call with no detach beforehand, so showing the same
-                    // instance twice calls Task_ProgramChange twice per change.
+                    // Detaching before attaching keeps exactly one handler, the one Dispose drops,
+                    // when the same instance is shown again.
+                    _task.ProgramChange -= new Task.ProgramChangeHandler(Task_ProgramChange);
                     _task.ProgramChange += new Task.ProgramChangeHandler(Task_ProgramChange);
                 }
                 base.ShowMe(newParent);
