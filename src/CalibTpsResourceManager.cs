@@ -120,10 +120,8 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 		/// <returns>An image.</returns>
 		public Image GetImage(Method method) {
 			try {
-    			string imagePath="";
 				// The same image is returned for every method. The argument is not read.
-				imagePath = "selectbutton48up.gif";
-				return base.GetImage(imagePath);
+				return base.GetImage("selectbutton48up.gif");
 			}
 			catch(Exception e) {
 				ExceptionHelp.GenerateException(this, "GetImage", e);

@@ -36,12 +36,11 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
                 // system modules.
                 _ilImages = new ImageList();
                 _ilImages.ImageSize = new System.Drawing.Size(16, 16);
-                _ilImages.Images.Add(((DRAVEVIO.Robotics.Tps.Resources.TpsResourceManager)_calibTpsRM).GetImage("tpu-docmod.png"));
-                _ilImages.Images.Add(((DRAVEVIO.Robotics.Tps.Resources.TpsResourceManager)_calibTpsRM).GetImage("tpu-docsys.png"));    
+                _ilImages.Images.Add(_calibTpsRM.GetImage("tpu-docmod.png"));
+                _ilImages.Images.Add(_calibTpsRM.GetImage("tpu-docsys.png"));    
                 InitializeComponent();
                 _task = null;
-                Tps.MainMenu mm = new Tps.MainMenu();
-                this.Menu = mm;
+                this.Menu = new Tps.MainMenu();
                 ActionItemEnabled = true;
                 CancelItemEnabled = true;
                 InitializeText();
