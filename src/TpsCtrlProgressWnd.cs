@@ -59,7 +59,6 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
         {
             this.Text = _calibTpsRM.GetString("VIEWCAL_TXT_PROGRESSWND");
             _lbWait.Text = _calibTpsRM.GetString("VIEWCAL_TXT_PROGRESSWND_WAIT");
-            this.Text = _calibTpsRM.GetString("VIEWCAL_TXT_PROGRESSWND");
         }
 
         protected override void OnPaint(PaintEventArgs pe)
@@ -175,14 +174,14 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
             }
             catch (GeneralException ge)
             {
-                string error = String.Empty;
-                string message = String.Empty;
+                string caption;
+                string message;
                 // The exception's HResult is read as a calibration return code to choose the
                 // message.
-                this.getErrorMessage((ReturnCodeRobAPI)ge.HResult, out error, out message);
+                this.getErrorMessage((ReturnCodeRobAPI)ge.HResult, out caption, out message);
                 // Closing the message box calls MethodFailed_Close, which ends the dialog with
                 // Abort.
-                Tps.GTPUMessageBox.Show(this.Parent, MethodFailed_Close, message, error, System.Windows.Forms.MessageBoxIcon.Stop, MessageBoxButtons.OK);
+                Tps.GTPUMessageBox.Show(this.Parent, MethodFailed_Close, message, caption, System.Windows.Forms.MessageBoxIcon.Stop, MessageBoxButtons.OK);
                 ExceptionHelp.HandleException(this, "ShowMe", ge);
             }
             catch (Exception ex)
