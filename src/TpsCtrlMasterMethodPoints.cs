@@ -173,7 +173,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
                     sb.Remove(sb.Length - 2, 2);
                 else
                     sb.Append(_calibTpsRM.GetString("VIEWCAL_TXT_NONE"));
-                GTPUMessageBox.Show( this, (MessageBoxEventHandler)null,
+                GTPUMessageBox.Show( this, null,
                     string.Format( _calibTpsRM.GetString("VIEWCAL_TXT_POINT_SAVE_RESULT"), sb.ToString( ), _mInfo.Name ),
                     _miSave.Text, MessageBoxIcon.Asterisk, MessageBoxButtons.OK );
             }
@@ -666,9 +666,7 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
                 TpsCtrlLinkData linkPoints = new TpsCtrlLinkData();
                 linkPoints.Icon = this.Icon;
                 linkPoints.Data = GenerateDataToSave();
-                StringBuilder textForm = new StringBuilder();
-                textForm.Append(this.Text);
-                linkPoints.Text = textForm.ToString(); //the same icon and title as parent form.
+                linkPoints.Text = this.Text; //the same icon and title as parent form.
                 linkPoints.Closed+=new EventHandler(LinkPoints_Closed);
                 linkPoints.Init(_method, _task);
                 linkPoints.ShowMe(this);
@@ -703,7 +701,6 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
                     textForm.Append(" - ");
                     textForm.Append(wnd.Text);
                     wnd.Text = textForm.ToString();
-                    wnd.Icon = this.Icon;
                     // GetRapidDataPointsName also fills _rapidData, which AddModule_Closed later
                     // uses as the list of points to write. It must therefore run before that
                     // dialog closes.
