@@ -408,24 +408,20 @@ namespace DRAVEVIO.Robotics.Tps.Calibration
 				string rdInfoValue = _rdBrowser.ReadCurrentValue(dInfo);
 				
 				IRapidData rdValue;
+				switch (dInfo.DataType)
 				{
-					switch (dInfo.DataType)
-					{
-						case "robtarget":
-							rdValue = new RobTarget();  // strongly typed
-							break;
-						case "pose":
-							rdValue = new Pose();  // strongly typed
-							break;
-						default:
-							// Only robtarget and pose can be linked, each parsed as its own type.
-							// Any other type makes the link fail.
-							throw new System.ArgumentException("Data type not implemented in TpsCtrlLinkData");
-					}
+					case "robtarget":
+						rdValue = new RobTarget();  // strongly typed
+						break;
+					case "pose":
+						rdValue = new Pose();  // strongly typed
+						break;
+					default:
+						// Only robtarget and pose can be linked, each parsed as its own type.
+						// Any other type makes the link fail.
+						throw new System.ArgumentException("Data type not implemented in TpsCtrlLinkData");
 				}
-				{
-					rdValue.FillFromString(rdInfoValue);
-				}
+				rdValue.FillFromString(rdInfoValue);
 				dEx.Defined = true;
 				dEx.LinkedInfo = dInfo;
 				dEx.ModuleNameDefined = _mInfo.Name;
